@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Net;
 using System;
-using Java.Net;
 
 namespace Timberman.Common
 {

@@ -1,0 +1,16 @@
+using Android.OS;
+
+namespace TimbermanAndroid
+{
+    /// <summary>
+    /// Does what Android does when it launches the main activity: creates Activity1 and runs its
+    /// lifecycle, which ends once the game has ended.
+    /// </summary>
+    public static class Program
+    {
+        public static void Main()
+        {
+            new Activity1().Launch(new Bundle());
+        }
+    }
+}
