@@ -6,7 +6,6 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Views;
-using Android.Util;
 using Android.Widget;
 using Android.OS;
 using Microsoft.Xna.Framework;
@@ -43,6 +42,8 @@ namespace TimbermanAndroid
             StoreManager.PurchaseRequired += StoreManager_PurchaseRequired;
             StoreManager.FullfilmentRequired += StoreManager_FullfilmentRequired;
             NavTasks.OnAdRequest += NavTasks_OnAdRequest;
+            NavTasks.OnShareStatus += NavTasks_OnShareStatus;
+            InternetCheker.Init(this);
             _interstitial = new InterstitialAd(this, "YOUR_INTERSTITIAL_AD_UNIT_ID");
             _interstitial.ReceiveAd += _interstitial_ReceiveAd;
             _interstitial.PresentScreen += OnPresentScreen;
@@ -167,6 +168,14 @@ namespace TimbermanAndroid
         void _interstitial_ReceiveAd(object sender, ReceiveAdEventArgs e)
         {
             _interstitial.Show();
+        }
+
+        void NavTasks_OnShareStatus(string status)
+        {
+            var intent = new Intent(Intent.ActionSend);
+            intent.SetType("text/plain");
+            intent.PutExtra(Intent.ExtraText, status);
+            StartActivity(Intent.CreateChooser(intent, "Share"));
         }
 
     }
