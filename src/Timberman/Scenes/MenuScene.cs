@@ -34,6 +34,11 @@ namespace Timberman.Scenes
                             StoreManager.BuyLicense("com.dravolix.lana.donate");
                         };
                         break;
+                    case "Characters":
+                        button.OnClick += () =>
+                        {
+                            SceneManager.SetActiveScene("Shop", SceneTranslationModes.None, 3400f);
+                        }; break;
                 }
             }
         }
