@@ -145,6 +145,24 @@ namespace Timberman.Scenes
                     }
                 }
             };
+            foreach (var button in Buttons)
+            {
+                switch (button.Action)
+                {
+                    case "SoundOff":
+                        button.OnClick += () =>
+                        {
+                            IsMuted = true;
+                            _toachProvider.Touch.CancelTouch();
+                        }; break;
+                    case "SoundOn":
+                        button.OnClick += () =>
+                        {
+                            IsMuted = false;
+                            _toachProvider.Touch.CancelTouch();
+                        }; break;
+                }
+            }
             this.GenerateObjects();
             _background.ApplyColorToChildren = true;            
         }
