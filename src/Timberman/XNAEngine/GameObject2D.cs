@@ -13,8 +13,7 @@ namespace Timberman.XNAEngine
     public class GameObject2D
     {
         private readonly List<GameObject2D> _children = new List<GameObject2D>();
-
-        public GameObject2D Parent { get; private set; }
+        private GameObject2D _parent;
 
         public IEnumerable<GameObject2D> Children => _children;
 
@@ -51,15 +50,15 @@ namespace Timberman.XNAEngine
 
         public bool DrawInFrontOf3D { get; set; }
 
-        public Vector2 WorldPosition => Parent == null ? LocalPosition : Parent.WorldPosition + LocalPosition * Parent.WorldScale;
+        public Vector2 WorldPosition => _parent == null ? LocalPosition : _parent.WorldPosition + LocalPosition * _parent.WorldScale;
 
-        public Vector2 WorldScale => Parent == null ? LocalScale : Parent.WorldScale * LocalScale;
+        public Vector2 WorldScale => _parent == null ? LocalScale : _parent.WorldScale * LocalScale;
 
-        protected Color DrawColor => Parent != null && Parent.ApplyColorToChildren ? new Color(Color.ToVector4() * Parent.DrawColor.ToVector4()) : Color;
+        protected Color DrawColor => _parent != null && _parent.ApplyColorToChildren ? new Color(Color.ToVector4() * _parent.DrawColor.ToVector4()) : Color;
 
         public void AddChild(GameObject2D child)
         {
-            child.Parent = this;
+            child._parent = this;
             _children.Add(child);
         }
 
