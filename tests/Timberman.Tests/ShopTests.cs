@@ -47,6 +47,21 @@ namespace Timberman.Tests
             });
         }
 
+        [Fact]
+        public void ReopenedShopDisablesLeftOnTheFirstMan()
+        {
+            _game.Run(() =>
+            {
+                ShowSecondMan();
+                Click("Left");
+                Click("Select");
+                Click("Characters");
+                Frames(40);
+
+                Assert.False(SceneManager.ActiveScene.GetButton("Left").IsEnabled);
+            });
+        }
+
         [Theory]
         [InlineData(50, 0, true)]
         [InlineData(0, 500, true)]

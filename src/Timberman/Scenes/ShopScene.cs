@@ -99,7 +99,8 @@ namespace Timberman.Scenes
         }
 
         /// <summary>
-        /// Starts at -1 so the first assignment, even of ID 0, differs and runs the refresh.
+        /// Starts at -1, and is set back to -1 when the panel is in, so the next assignment, even
+        /// of ID 0, differs and runs the refresh.
         /// </summary>
         private int _currentId = -1;
 
@@ -202,8 +203,10 @@ namespace Timberman.Scenes
             // end point plus 133 pixels to the right.
             _overPanel.Translate(133, 0);
 
-            // _man must already be set by this point, or this throws; setting CurrentID also
-            // re-applies the button states chosen from the list position.
+            // _man must already be set by this point, or this throws. _currentId is cleared first
+            // so setting CurrentID re-applies the button states chosen from the list position,
+            // even when the shop reopens on the man it was left on.
+            _currentId = -1;
             CurrentID = _man.ID;
         }
 
