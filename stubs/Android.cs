@@ -31,12 +31,15 @@ namespace Android.App
         public Context BaseContext => this;
 
         /// <summary>
-        /// Runs the lifecycle as Android does for a launched activity: OnCreate, then OnDestroy
-        /// once OnCreate has returned.
+        /// Starts the activity as Android does when it is launched; Finish ends it.
         /// </summary>
         public void Launch(Bundle bundle)
         {
             OnCreate(bundle);
+        }
+
+        public void Finish()
+        {
             OnDestroy();
         }
 

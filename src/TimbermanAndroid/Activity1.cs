@@ -151,6 +151,10 @@ namespace TimbermanAndroid
 
         protected override void OnDestroy()
         {
+            StoreManager.PurchaseRequired -= StoreManager_PurchaseRequired;
+            StoreManager.FullfilmentRequired -= StoreManager_FullfilmentRequired;
+            NavTasks.OnAdRequest -= NavTasks_OnAdRequest;
+            NavTasks.OnShareStatus -= NavTasks_OnShareStatus;
             if (_service != null)
                 _service.Dispose();
             base.OnDestroy();

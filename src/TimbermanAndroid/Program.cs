@@ -10,7 +10,9 @@ namespace TimbermanAndroid
     {
         public static void Main()
         {
-            new Activity1().Launch(new Bundle());
+            var activity = new Activity1();
+            activity.Launch(new Bundle());
+            activity.Finish();
         }
     }
 }

@@ -17,9 +17,10 @@ using Xunit;
 namespace Timberman.Tests
 {
     /// <summary>
-    /// Starts the game once, as Program does, through Activity1 on a thread of its own, and closes
-    /// its window as soon as the Menu is up. The tests then drive the scenes on that same thread,
-    /// one 60 fps frame at a time, with taps handed in through RenderContext's touches.
+    /// Launches Activity1 once, as Program does, on a thread of its own, and closes the game's
+    /// window as soon as the Menu is up. The activity is not finished: the tests drive its scenes on
+    /// that same thread, one 60 fps frame at a time, with taps handed in through RenderContext's
+    /// touches.
     /// </summary>
     public class GameFixture
     {
