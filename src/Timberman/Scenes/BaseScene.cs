@@ -24,6 +24,8 @@ namespace Timberman.Scenes
         private List<GameSprite> _cloudsCache = new List<GameSprite>();
         private List<Tree> _trees = new List<Tree>();
         private List<Tree> _treesCache = new List<Tree>();
+        private int _lastNull = -1;
+        private int _nullType = 0;
         public int TreeId;
         protected Random _rand = new Random();
         /// <summary>
@@ -311,8 +313,6 @@ namespace Timberman.Scenes
         private void UpdateTrees(RenderContext renderContext)
         {
             float lastY = 0;
-            int lastNull = -1;
-            int nullType = 0;
             if (_trees.Any())
             {
                 lastY = _trees.First().LocalPosition.Y;
@@ -354,7 +354,7 @@ namespace Timberman.Scenes
                 // Keeps six segments stacked 172 apart. Side 0 is left, 1 is right, 2 is none.
                 while (_trees.Count < 6)
                 {
-                    int side = lastNull == -1 ? _rand.Next(3) : lastNull;
+                    int side = _lastNull == -1 ? _rand.Next(3) : _lastNull;
                     if (_trees.Count == 0)
                     {
                         lastY = 790;
@@ -364,28 +364,28 @@ namespace Timberman.Scenes
                     {
                         lastY = _trees.Last().LocalPosition.Y - 172f;
                         var lastSide = _trees.Last().Side;
-                        // A branch on the side opposite the previous one is held back in lastNull
+                        // A branch on the side opposite the previous one is held back in _lastNull
                         // and a bare segment goes in first, so opposite branches are never
                         // adjacent.
-                        if (side != 2 && side != (int)lastSide && lastNull == -1 && lastSide != TreeSide.none)
+                        if (side != 2 && side != (int)lastSide && _lastNull == -1 && lastSide != TreeSide.none)
                         {
-                            lastNull = side;
+                            _lastNull = side;
                             side = 2;
                         }
                         else
                         {
-                            lastNull = -1;
+                            _lastNull = -1;
                         }
                         // Two bare segments in a row are avoided by turning the second into a
                         // branch opposite the last branch placed.
                         if (side == 2 && lastSide == TreeSide.none)
                         {
-                            side = nullType == 0 ? 1 : 0;
+                            side = _nullType == 0 ? 1 : 0;
                         }
                     }
                     if (side != 2)
                     {
-                        nullType = side;
+                        _nullType = side;
                     }
                     List<Tree> targets = _treesCache.Where(f => !f.CanDraw && f.ID == SkinId && (int)f.Side == side).ToList();
                     // Throws when no free cached segment matches the skin and side; each
