@@ -64,6 +64,7 @@ namespace Timberman.Scenes
                     _level = newLevel;
                     _levelLabel.Text = _level.ToString();
                     _levelLabel.CanDraw = true;
+                    _levelVisible = 0;
                     _levelLabel.Update(SceneManager.RenderContext);
                     // TreeId is only set to 2 from level 100 and to 1 from level 200; it is reset
                     // to 0 on restart.
