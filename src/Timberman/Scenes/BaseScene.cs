@@ -24,8 +24,8 @@ namespace Timberman.Scenes
         private List<GameSprite> _cloudsCache = new List<GameSprite>();
         private List<Tree> _trees = new List<Tree>();
         private List<Tree> _treesCache = new List<Tree>();
-        private int _lastNull = -1;
-        private int _nullType = 0;
+        private TreeSide? _heldBackSide;
+        private TreeSide _lastBranchSide = TreeSide.left;
         public int TreeId;
         protected Random _rand = new Random();
         /// <summary>
@@ -351,43 +351,43 @@ namespace Timberman.Scenes
             }
             lock (_lockObj)
             {
-                // Keeps six segments stacked 172 apart. Side 0 is left, 1 is right, 2 is none.
+                // Keeps six segments stacked 172 apart.
                 while (_trees.Count < 6)
                 {
-                    int side = _lastNull == -1 ? _rand.Next(3) : _lastNull;
+                    TreeSide side = _heldBackSide ?? (TreeSide)_rand.Next(3);
                     if (_trees.Count == 0)
                     {
                         lastY = 790;
-                        side = 2;
+                        side = TreeSide.none;
                     }
                     else
                     {
                         lastY = _trees.Last().LocalPosition.Y - 172f;
                         var lastSide = _trees.Last().Side;
-                        // A branch on the side opposite the previous one is held back in _lastNull
-                        // and a bare segment goes in first, so opposite branches are never
-                        // adjacent.
-                        if (side != 2 && side != (int)lastSide && _lastNull == -1 && lastSide != TreeSide.none)
+                        // A branch on the side opposite the previous one is held back in
+                        // _heldBackSide and a bare segment goes in first, so opposite branches are
+                        // never adjacent.
+                        if (side != TreeSide.none && side != lastSide && _heldBackSide == null && lastSide != TreeSide.none)
                         {
-                            _lastNull = side;
-                            side = 2;
+                            _heldBackSide = side;
+                            side = TreeSide.none;
                         }
                         else
                         {
-                            _lastNull = -1;
+                            _heldBackSide = null;
                         }
                         // Two bare segments in a row are avoided by turning the second into a
                         // branch opposite the last branch placed.
-                        if (side == 2 && lastSide == TreeSide.none)
+                        if (side == TreeSide.none && lastSide == TreeSide.none)
                         {
-                            side = _nullType == 0 ? 1 : 0;
+                            side = _lastBranchSide == TreeSide.left ? TreeSide.right : TreeSide.left;
                         }
                     }
-                    if (side != 2)
+                    if (side != TreeSide.none)
                     {
-                        _nullType = side;
+                        _lastBranchSide = side;
                     }
-                    List<Tree> targets = _treesCache.Where(f => !f.CanDraw && f.ID == SkinId && (int)f.Side == side).ToList();
+                    List<Tree> targets = _treesCache.Where(f => !f.CanDraw && f.ID == SkinId && f.Side == side).ToList();
                     // Throws when no free cached segment matches the skin and side; each
                     // combination has 10 in the pool.
                     var newTree = targets.First();
