@@ -319,13 +319,13 @@ namespace Timberman.Scenes
             }
             // The bottom segment settles at y 790; zero is read as an empty stack, so no movement
             // is done then.
-            if (lastY < 790 && lastY != 0)
+            if (lastY < Settings.TreePosition && lastY != 0)
             {
                 CanChange = false;
                 lock (_lockObj)
                 {
                     var pos = new Microsoft.Xna.Framework.Vector2(0, 1) * Speed * renderContext.FPSMod;
-                    var neededDelta = 790 - lastY;
+                    var neededDelta = Settings.TreePosition - lastY;
                     // The step is capped so it never passes 790. If the gap exceeds one segment
                     // (172), the extra is added so it closes faster: with a gap of 300 the step
                     // grows by 128.
@@ -352,12 +352,12 @@ namespace Timberman.Scenes
             lock (_lockObj)
             {
                 // Keeps six segments stacked 172 apart.
-                while (_trees.Count < 6)
+                while (_trees.Count < Settings.TreeCount)
                 {
                     TreeSide side = _heldBackSide ?? (TreeSide)_rand.Next(3);
                     if (_trees.Count == 0)
                     {
-                        lastY = 790;
+                        lastY = Settings.TreePosition;
                         side = TreeSide.none;
                     }
                     else
