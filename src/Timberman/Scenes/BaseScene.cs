@@ -270,7 +270,7 @@ namespace Timberman.Scenes
 
         private void UpdateClouds(RenderContext renderContext)
         {
-            List<GameSprite> forCopy = new List<GameSprite>();
+            List<GameSprite> offScreen = new List<GameSprite>();
             float lastX = 0;
             foreach (var cloud in _clouds) {
                 var pos = cloud.LocalPosition;
@@ -283,14 +283,14 @@ namespace Timberman.Scenes
                 // fully off screen.
                 if (currentPosX < -1f * CloudSpeed)
                 {
-                    forCopy.Add(cloud);
+                    offScreen.Add(cloud);
                 }
                 else if (lastX < currentPosX)
                 {
                     lastX = currentPosX;
                 }
             }
-            foreach (var item in forCopy)
+            foreach (var item in offScreen)
             {
                 _clouds.Remove(item);
                 item.CanDraw = false;
