@@ -129,8 +129,8 @@ namespace Timberman.Scenes
                         // on the locked side chop.
                         if (IsLeftSide == isLeft)
                         {
-                            // The man stands opposite the tapped half, so a tap on the right half
-                            // places him on the left.
+                            // IsLeftSide is the side the segment is knocked to, so the man stands
+                            // on the tapped half: a tap on the right half places him on the right.
                             Settings.Timberman.IsLeft = !IsLeftSide;
                             Settings.Timberman.Work();
                             // The bottom segment leaves _trees at once but stays drawn until its
