@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Timberman.Common;
 using Timberman.Models.Objects;
@@ -57,7 +56,7 @@ namespace Timberman.Scenes
                 _score = value;
                 // There is one level per 20 chops: a score of 0 to 19 is level 1 and 40 is level
                 // 3.
-                int newLevel = (int)Math.Floor(((double)(_score / 20f))) + 1;
+                int newLevel = _score / 20 + 1;
                 if (newLevel != _level)
                 {
                     SoundsProvider.PlaySound("level");
@@ -96,7 +95,7 @@ namespace Timberman.Scenes
                     _gameMode = value;
                     // Every mode except GameOver counts as playing, which includes Start, so taps
                     // chop there as well.
-                    this.IsPlaying = value == GameMode.GameOver ? false : true;
+                    this.IsPlaying = value != GameMode.GameOver;
                 }                
             }
         }
