@@ -75,16 +75,16 @@ namespace Timberman.Models.Objects
             _rip = new GameSprite("Textures/rip");
             AddChild(_rip);
 
-            _db1 = new GameSprite("Textures/sprBubble");
-            _db2 = new GameSprite("Textures/sprBubble");
-            _db3 = new GameSprite("Textures/sprBubble");
-            _db4 = new GameSprite("Textures/sprBubble");
+            _bubble1 = new GameSprite("Textures/sprBubble");
+            _bubble2 = new GameSprite("Textures/sprBubble");
+            _bubble3 = new GameSprite("Textures/sprBubble");
+            _bubble4 = new GameSprite("Textures/sprBubble");
             // Bubbles stay hidden until Die starts their paths.
-            _db1.CanDraw = _db2.CanDraw = _db3.CanDraw = _db4.CanDraw = false;
-            AddChild(_db1);
-            AddChild(_db2);
-            AddChild(_db3);
-            AddChild(_db4);
+            _bubble1.CanDraw = _bubble2.CanDraw = _bubble3.CanDraw = _bubble4.CanDraw = false;
+            AddChild(_bubble1);
+            AddChild(_bubble2);
+            AddChild(_bubble3);
+            AddChild(_bubble4);
 
             // _mode starts as Working, so this assignment differs from it and runs the setter,
             // which hides the chop sprite and the grave and starts the idle loop.
@@ -177,71 +177,70 @@ namespace Timberman.Models.Objects
         {
             SoundsProvider.PlaySound("fail");
 
-            // Each bubble travels between two path points; at the second it is scaled to half size
-            // (m = 0.5).
+            // Each bubble travels between two path points; at the second it is scaled to half size.
             float duration = 100;
-            float m = .5f;
+            float endScale = .5f;
 
             // The right side uses the same pattern shifted 100 to the right, with the outer
             // bubbles mirrored so they spread away from the character.
             if (IsLeft) {
                 var d1 = new PathAnimationPoint(Vector2.Zero, Vector2.One, 0, duration);
-                var d2 = new PathAnimationPoint(new Vector2(-50, -50), Vector2.One * m, 0, duration);
-                _db1.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d1, d2 });
+                var d2 = new PathAnimationPoint(new Vector2(-50, -50), Vector2.One * endScale, 0, duration);
+                _bubble1.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d1, d2 });
                 // Only the first bubble's completion hides all four; this relies on every path
                 // having the same duration so they finish together.
-                _db1.PathAnimation.Completed += () =>
+                _bubble1.PathAnimation.Completed += () =>
                 {
-                    _db1.CanDraw = _db2.CanDraw = _db3.CanDraw = _db4.CanDraw = false;
+                    _bubble1.CanDraw = _bubble2.CanDraw = _bubble3.CanDraw = _bubble4.CanDraw = false;
                 };
 
                 var d3 = new PathAnimationPoint(new Vector2(100, 0), Vector2.One, 0, duration);
-                var d4 = new PathAnimationPoint(new Vector2(150, -50), Vector2.One * m, 0, duration);
-                _db2.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d3, d4 });
+                var d4 = new PathAnimationPoint(new Vector2(150, -50), Vector2.One * endScale, 0, duration);
+                _bubble2.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d3, d4 });
 
                 var d5 = new PathAnimationPoint(new Vector2(0, 100), Vector2.One, 0, duration);
-                var d6 = new PathAnimationPoint(new Vector2(-50, 150), Vector2.One * m, 0, duration);
-                _db3.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d5, d6 });
+                var d6 = new PathAnimationPoint(new Vector2(-50, 150), Vector2.One * endScale, 0, duration);
+                _bubble3.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d5, d6 });
 
                 var d7 = new PathAnimationPoint(new Vector2(100, 100), Vector2.One, 0, duration);
-                var d8 = new PathAnimationPoint(new Vector2(150, 150), Vector2.One * m, 0, duration);
-                _db4.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d7, d8 });
+                var d8 = new PathAnimationPoint(new Vector2(150, 150), Vector2.One * endScale, 0, duration);
+                _bubble4.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d7, d8 });
 
-                _db1.PathAnimation.PlayAnimation();
-                _db2.PathAnimation.PlayAnimation();
-                _db3.PathAnimation.PlayAnimation();
-                _db4.PathAnimation.PlayAnimation();
+                _bubble1.PathAnimation.PlayAnimation();
+                _bubble2.PathAnimation.PlayAnimation();
+                _bubble3.PathAnimation.PlayAnimation();
+                _bubble4.PathAnimation.PlayAnimation();
 
                 // Made visible after the paths start so no bubble is drawn at a stale position
                 // first.
-                _db1.CanDraw = _db2.CanDraw = _db3.CanDraw = _db4.CanDraw = true;
+                _bubble1.CanDraw = _bubble2.CanDraw = _bubble3.CanDraw = _bubble4.CanDraw = true;
             } else {
                 var d1 = new PathAnimationPoint(new Vector2(100, 0), Vector2.One, 0, duration);
-                var d2 = new PathAnimationPoint(new Vector2(50, -50), Vector2.One * m, 0, duration);
-                _db1.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d1, d2 });
-                _db1.PathAnimation.Completed += () =>
+                var d2 = new PathAnimationPoint(new Vector2(50, -50), Vector2.One * endScale, 0, duration);
+                _bubble1.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d1, d2 });
+                _bubble1.PathAnimation.Completed += () =>
                 {
-                    _db1.CanDraw = _db2.CanDraw = _db3.CanDraw = _db4.CanDraw = false;
+                    _bubble1.CanDraw = _bubble2.CanDraw = _bubble3.CanDraw = _bubble4.CanDraw = false;
                 };
 
                 var d3 = new PathAnimationPoint(new Vector2(200, 0), Vector2.One, 0, duration);
-                var d4 = new PathAnimationPoint(new Vector2(250, -50), Vector2.One * m, 0, duration);
-                _db2.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d3, d4 });
+                var d4 = new PathAnimationPoint(new Vector2(250, -50), Vector2.One * endScale, 0, duration);
+                _bubble2.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d3, d4 });
 
                 var d5 = new PathAnimationPoint(new Vector2(100, 100), Vector2.One, 0, duration);
-                var d6 = new PathAnimationPoint(new Vector2(50, 150), Vector2.One * m, 0, duration);
-                _db3.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d5, d6 });
+                var d6 = new PathAnimationPoint(new Vector2(50, 150), Vector2.One * endScale, 0, duration);
+                _bubble3.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d5, d6 });
 
                 var d7 = new PathAnimationPoint(new Vector2(200, 100), Vector2.One, 0, duration);
-                var d8 = new PathAnimationPoint(new Vector2(250, 150), Vector2.One * m, 0, duration);
-                _db4.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d7, d8 });
+                var d8 = new PathAnimationPoint(new Vector2(250, 150), Vector2.One * endScale, 0, duration);
+                _bubble4.PathAnimation = new PathAnimation(new System.Collections.Generic.List<PathAnimationPoint>() { d7, d8 });
 
-                _db1.PathAnimation.PlayAnimation();
-                _db2.PathAnimation.PlayAnimation();
-                _db3.PathAnimation.PlayAnimation();
-                _db4.PathAnimation.PlayAnimation();
+                _bubble1.PathAnimation.PlayAnimation();
+                _bubble2.PathAnimation.PlayAnimation();
+                _bubble3.PathAnimation.PlayAnimation();
+                _bubble4.PathAnimation.PlayAnimation();
 
-                _db1.CanDraw = _db2.CanDraw = _db3.CanDraw = _db4.CanDraw = true;
+                _bubble1.CanDraw = _bubble2.CanDraw = _bubble3.CanDraw = _bubble4.CanDraw = true;
             }
 
             // Mode and event come after the effects are set up, so OnDeath handlers see the grave
@@ -255,10 +254,10 @@ namespace Timberman.Models.Objects
 
         private GameSprite _rip;
 
-        private GameSprite _db1;
-        private GameSprite _db2;
-        private GameSprite _db3;
-        private GameSprite _db4;
+        private GameSprite _bubble1;
+        private GameSprite _bubble2;
+        private GameSprite _bubble3;
+        private GameSprite _bubble4;
 
         public override void Initialize()
         {
