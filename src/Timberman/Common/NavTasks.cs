@@ -5,7 +5,7 @@ namespace Timberman.Common
     {
         public static event Action<string> OnNavigateTo;
 
-        public static event Action<string> OnMyShowApps;
+        public static event Action<string> OnShowMyApps;
 
         public static event Action OnRateApp;
 
@@ -17,8 +17,8 @@ namespace Timberman.Common
 
         public static void ShowMyApps(string search)
         {
-            if (OnMyShowApps != null)
-                OnMyShowApps(search);
+            if (OnShowMyApps != null)
+                OnShowMyApps(search);
             
         }
 
